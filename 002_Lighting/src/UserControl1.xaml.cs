@@ -1,0 +1,13 @@
+using System.Windows;
+using System.Windows.Automation;
+using System.Windows.Controls;
+
+namespace Lighting
+{
+    /// <summary>
+    /// UserControl1.xaml 的互動邏輯
+    /// </summary>
+    public partial class GadgetUserControl : UserControl
+    {
+    }
+}
