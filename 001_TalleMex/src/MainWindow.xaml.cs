@@ -13,7 +13,6 @@ using System.Timers;
 using System.Runtime.InteropServices;
 using Microsoft.Win32;
 using TalleMex.Controls;
-using BRIVERIA_Manager_App_GM_Branch;
 
 namespace TalleMex
 {
@@ -168,19 +167,19 @@ namespace TalleMex
 
         private void SourceInitialize(object sender, EventArgs e)
         {
-            MainForm2 m = new MainForm2();
-            // Replaces the MainForm declared in XAML with MainForm2. Main_Menu is nulled so it no
+            MainForm m = new MainForm();
+            // Replaces the MainForm declared in XAML with a new MainForm. Main_Menu is nulled so it no
             // longer refers to the removed control.
             this.MainFormContainerGrid.Children.Clear();
             this.Main_Menu = null;
             this.MainFormContainerGrid.Children.Add(m);
 
             System.Windows.Controls.TextBlock tb = null;
-            tb = m.MainListView2.ListViewTitleNameTbk;
+            tb = m.MainListView.ListViewTitleNameTbk;
             tb.Text = Gadgets.CommonFolder.MultiLanguage.Translate(tb.Text);
-            tb = m.MainListView2.ListViewTitleVersionTbk;
+            tb = m.MainListView.ListViewTitleVersionTbk;
             tb.Text = Gadgets.CommonFolder.MultiLanguage.Translate(tb.Text);
-            tb = m.MainListView2.ListViewTitleHotKeyTbk;
+            tb = m.MainListView.ListViewTitleHotKeyTbk;
             tb.Text = Gadgets.CommonFolder.MultiLanguage.Translate(tb.Text);
 
 

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using Lighting.Controls;
+using Multi_Language = Gadgets.CommonFolder.MultiLanguage;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -158,7 +159,7 @@ namespace Lighting
                 Logger.init("Lighting_Log", System.AppDomain.CurrentDomain.BaseDirectory + @"\Lighting\");
                 Logger.enable(1);
                 //Multi language
-                Multi_Language.IniInitial();
+                Multi_Language.IniInitial("Lighting");
                 //Ini load
                 GetPrivateProfileString("Setup", "Version", "-.--.--", temp, 255, AppSetupINI);
                 GadgetVersion.Text = temp.ToString();

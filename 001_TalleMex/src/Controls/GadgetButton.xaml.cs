@@ -8,7 +8,7 @@ using System.Windows.Media.Imaging;
 
 using TalleMex.Controls;
 
-using CommonTools;
+using static TalleMex.CommonTools;
 
 namespace TalleMex.Controls
 {
@@ -52,7 +52,7 @@ namespace TalleMex.Controls
                 DirectoryInfo dirInfo = new DirectoryInfo(m_gadgetControl.FolderPath);
                 iconFolder = dirInfo.Name;
             }
-            GadgetName.Text = TalleMex.Gadgets.CommonFolder.MultiLanguage.Translate(m_gadgetControl.Name, iconFolder);
+            GadgetName.Text = Gadgets.CommonFolder.MultiLanguage.Translate(m_gadgetControl.Name, iconFolder);
 
             if (isChosen)
             {

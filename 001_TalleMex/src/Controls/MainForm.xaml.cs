@@ -29,6 +29,20 @@ namespace TalleMex.Controls
 
         private bool LoadMainMenus()
         {
+            try
+            {
+                // One page a CAPACITY groups. "MainMenu" alone names the Grid of the XAML here.
+                int groupCount = MainControl.Instance().GroupControls.Length;
+                for (int page = 0; page * TalleMex.Controls.MainMenu.CAPACITY < groupCount; page++)
+                {
+                    MainMenuStackPanel.Children.Add(new TalleMex.Controls.MainMenu(page));
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.log_error("Exception: " + ex.ToString(), -1, "MainForm", "LoadMainMenus");
+                return false;
+            }
             return true;
         }
         public bool ChangePageTo(int iPage)
@@ -44,6 +58,9 @@ namespace TalleMex.Controls
                 // changes.
                 System.Windows.Media.Animation.Storyboard storyBoard = (System.Windows.Media.Animation.Storyboard)this.FindResource("ToListViewAnimation");
                 storyBoard.Begin();
+                // The faded-out view takes no clicks.
+                MainMenu.IsHitTestVisible = false;
+                MainListView.IsHitTestVisible = true;
             }
             catch (Exception ex)
             {
@@ -57,6 +74,8 @@ namespace TalleMex.Controls
             {
                 System.Windows.Media.Animation.Storyboard storyBoard = (System.Windows.Media.Animation.Storyboard)this.FindResource("ToGroupViewAnimation");
                 storyBoard.Begin();
+                MainListView.IsHitTestVisible = false;
+                MainMenu.IsHitTestVisible = true;
             }
             catch (Exception ex)
             {

@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace TalleMex.Controls
+{
+    public partial class LoadingAnimation : UserControl
+    {
+        public LoadingAnimation()
+        {
+            InitializeComponent();
+        }
+    }
+}
