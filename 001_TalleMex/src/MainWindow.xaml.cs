@@ -168,7 +168,7 @@ namespace TalleMex
         private void SourceInitialize(object sender, EventArgs e)
         {
             MainForm m = new MainForm();
-            // Replaces the MainForm declared in XAML with a new MainForm. Main_Menu is nulled so it no
+            // Replaces the MainForm declared in XAML with a new one. Main_Menu is nulled so it no
             // longer refers to the removed control.
             this.MainFormContainerGrid.Children.Clear();
             this.Main_Menu = null;
