@@ -42,6 +42,11 @@ namespace TalleMex
                 Logger.log_error("Can not get matrix window handle from Registry", -1, "CommonTools", "GetHandleByRegKey");
                 return IntPtr.Zero;
             }
+            finally
+            {
+                if (resultKey != null)
+                    resultKey.Close();
+            }
             
             return winHandle;
         }

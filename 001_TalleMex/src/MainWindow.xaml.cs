@@ -255,7 +255,8 @@ namespace TalleMex
         }
 
         /// <summary>
-        /// Any exception from the command-line handling is dropped without logging.
+        /// Any exception from the command-line handling is logged. This runs on a thread-pool
+        /// thread, so the log names the class rather than reading this.Name.
         /// </summary>
         private void InitDelayTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
@@ -264,11 +265,12 @@ namespace TalleMex
                 // run -open when exist input command
                 if (false == CommonTools.CommandLineHandler(Environment.GetCommandLineArgs()))
                 {
-                    Logger.log_error("CommonTools.CommandLineHandler(Environment.GetCommandLineArgs()) failed...", -1, this.Name, "SourceInitialize");
+                    Logger.log_error("CommonTools.CommandLineHandler(Environment.GetCommandLineArgs()) failed...", -1, "MainWindow", "SourceInitialize");
                 }
             }
-            catch (Exception)
+            catch (Exception err)
             {
+                Logger.log_error("Exception: " + err.ToString(), -1, "MainWindow", "InitDelayTimer_Elapsed");
             }
         }
         // retrieve the WndProc
@@ -354,6 +356,8 @@ namespace TalleMex
             catch (Exception err)
             {
                 Logger.log_error("Exception : " + err.ToString(), -1, this.Name, "SaveHandleToRegKey");
+                if (null != regBaseKey)
+                    regBaseKey.Close();
                 return false;
             }
             return true;
@@ -437,6 +441,8 @@ namespace TalleMex
             catch (Exception err)
             {
                 Logger.log_error("Exception: " + err.ToString(), -1, this.Name, "SetLoading");
+                if (null != regBaseKey)
+                    regBaseKey.Close();
                 return false;
             }
             return true;
@@ -476,6 +482,12 @@ namespace TalleMex
                             if (Visibility.Visible != this.MainFormContainerGrid.Visibility)
                             {
                                 this.BackBtn_Click(null, null);
+                                // BackBtn_Click leaves the group page up when it is refused; the
+                                // current gadget then stays shown and the jump fails.
+                                if (Visibility.Visible != this.MainFormContainerGrid.Visibility)
+                                {
+                                    return false;
+                                }
                             }
                             groupControl.gadgetIndex = j;
                             // The method still returns true when ShowGadgetForm returns early

@@ -248,6 +248,11 @@ namespace TalleMex.Controls
 				Logger.log_error("Exception occurs", -1, "MainControl", "LoadRootPath");
 				return false;
 			}
+			finally
+			{
+				if(baseKey != null)
+					baseKey.Close();
+			}
 			
 			return true;
 		}
@@ -355,6 +360,7 @@ namespace TalleMex.Controls
 					}
 
 					gadgetFolderPath = (string)subKey.GetValue(APP_SETUP_KEY_NAME);
+					subKey.Close();
 					
 					if(gadgetFolderPath != null)
 					{
@@ -389,6 +395,11 @@ namespace TalleMex.Controls
 			{
 				Logger.log_error("Exception occurs", -1, "MainControl", "LoadGadgetsInfo");
 				return false;
+			}
+			finally
+			{
+				if(baseKey != null)
+					baseKey.Close();
 			}
 			
 			return true;
@@ -601,8 +612,9 @@ namespace TalleMex.Controls
 						if (gadgetControl.Name.CompareTo("Audio Wizard") == 0 &&
 							gadgetControl.LinkPath.Contains("MaxxAudio"))
 						{
-							RegistryKey wavesKey = RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, RegistryView.Registry64);
-							wavesKey = wavesKey.OpenSubKey("Software\\Waves Audio\\MaxxAudio\\General");
+							RegistryKey wavesBaseKey = RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, RegistryView.Registry64);
+							RegistryKey wavesKey = wavesBaseKey.OpenSubKey("Software\\Waves Audio\\MaxxAudio\\General");
+							wavesBaseKey.Close();
 							
 							if (wavesKey == null)
 							{
@@ -610,6 +622,7 @@ namespace TalleMex.Controls
 							}
 
 							string[] valueNames = wavesKey.GetValueNames();
+							wavesKey.Close();
 
 							if (valueNames.Contains("MaxxAudioGUIType") == false)
 							{
@@ -624,6 +637,10 @@ namespace TalleMex.Controls
 							if (suiteKey == null)
 							{
 								gadgetControl.Name = "Small Business Advantage";
+							}
+							else
+							{
+								suiteKey.Close();
 							}
 						}
 
@@ -676,6 +693,11 @@ namespace TalleMex.Controls
 			{
 				Logger.log_error("Exception: " + ex.ToString(), -1, "MainControl", "GetMatrixVersion");
 				return false;
+			}
+			finally
+			{
+				if(baseKey != null)
+					baseKey.Close();
 			}
 			
 			return true;

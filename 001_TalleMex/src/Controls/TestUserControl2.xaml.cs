@@ -11,18 +11,18 @@ namespace TalleMex.Controls
 
         /// <summary>
         /// Elements are marshaled as one-byte I1 values, so the native side gets two single bytes
-        /// rather than four-byte Win32 BOOLs.
+        /// rather than four-byte Win32 BOOLs. In and Out copy the native writes back.
         /// </summary>
-        [DllImport("C:\\Users\\dev_user\\Desktop\\TalleMex\\TestCDll\\DLL_Sample\\dialog\\Debug\\IsSupported.dll",
+        [DllImport("IsSupported.dll",
            CharSet = CharSet.Unicode, CallingConvention = CallingConvention.StdCall)]
         [return: MarshalAs(UnmanagedType.U4)]
-        private static extern uint TestBoolArray([MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.I1, SizeConst = 2)] bool[] bArray);
+        private static extern uint TestBoolArray([In, Out, MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.I1, SizeConst = 2)] bool[] bArray);
 
         /// <summary>
         /// Same export as TestBoolArray, but taking raw bytes. A byte array is blittable, so it is
         /// pinned and native writes land in it directly.
         /// </summary>
-        [DllImport("C:\\Users\\dev_user\\Desktop\\TalleMex\\TestCDll\\DLL_Sample\\dialog\\Debug\\IsSupported.dll", EntryPoint = "TestBoolArray",
+        [DllImport("IsSupported.dll", EntryPoint = "TestBoolArray",
            CharSet = CharSet.Unicode, CallingConvention = CallingConvention.StdCall)]
         private static extern uint TestBoolArray2(byte[] bArray);
 
@@ -30,12 +30,12 @@ namespace TalleMex.Controls
         /// I1 makes the return a single byte, with nonzero meaning true. The default bool
         /// marshaling would read a four-byte BOOL.
         /// </summary>
-        [DllImport("C:\\Users\\dev_user\\Desktop\\TalleMex\\TestCDll\\DLL_Sample\\dialog\\Debug\\IsSupported.dll",
+        [DllImport("IsSupported.dll",
            CharSet = CharSet.Unicode, CallingConvention = CallingConvention.StdCall)]
         [return: MarshalAs(UnmanagedType.I1)]
         private static extern bool ReturnTrueFunc();
 
-        [DllImport("C:\\Users\\dev_user\\Desktop\\TalleMex\\TestCDll\\DLL_Sample\\dialog\\Debug\\IsSupported.dll",
+        [DllImport("IsSupported.dll",
            CharSet = CharSet.Unicode, CallingConvention = CallingConvention.StdCall)]
         [return: MarshalAs(UnmanagedType.I1)]
         private static extern bool ReturnFalseFunc();
@@ -88,8 +88,16 @@ namespace TalleMex.Controls
             int var_for_bbb = 33;
             var_for_bbb++;
 
-            boolArray[0] = ReturnTrueFunc();
-            boolArray[1] = ReturnFalseFunc();
+            try
+            {
+                boolArray[0] = ReturnTrueFunc();
+                boolArray[1] = ReturnFalseFunc();
+            }
+            catch (Exception)
+            {
+                int var_for_break = 35;
+                var_for_break++;
+            }
             var_for_bbb++;
 
         }
@@ -121,7 +129,9 @@ namespace TalleMex.Controls
 
         private static void OnIsClickablePropertyChanged(DependencyObject source,DependencyPropertyChangedEventArgs e)
         {
-            TestUserControl2 senderAsElement = source as TestUserControl2;
+            FrameworkElement senderAsElement = source as FrameworkElement;
+            if (null == senderAsElement)
+                return;
             bool enabled = (bool)e.NewValue;
 
             // Update the status of the UIElement
@@ -131,7 +141,7 @@ namespace TalleMex.Controls
             }
             else
             {
-                senderAsElement.Cursor = Cursors.None;
+                senderAsElement.Cursor = Cursors.Arrow;
             }
 
 

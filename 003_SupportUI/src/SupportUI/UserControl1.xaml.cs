@@ -74,11 +74,15 @@ namespace SupportUI
             BRIVERIA.DT.CommonFolder.MultiLanguage.IniInitial("Support");
             string szCountryName = BRIVERIA.DT.CommonFolder.MultiLanguage.GetCountryName();
 
-            // Both Chinese variants get the zh-Hant tag, which drives WPF font and glyph selection
-            // for the text.
-            if (szCountryName == "TChinese" || szCountryName == "SChinese")
+            // Each Chinese variant gets its own tag, zh-Hant or zh-Hans, which drives WPF font and
+            // glyph selection for the text.
+            if (szCountryName == "TChinese")
             {
                 this.Language = System.Windows.Markup.XmlLanguage.GetLanguage("zh-Hant");
+            }
+            else if (szCountryName == "SChinese")
+            {
+                this.Language = System.Windows.Markup.XmlLanguage.GetLanguage("zh-Hans");
             }
             SupportFromGadgetName.Text = BRIVERIA.DT.CommonFolder.MultiLanguage.Translate("Support");  
             WebTextbox.Text = BRIVERIA.DT.CommonFolder.MultiLanguage.Translate("ObroDor Computer : International Web Site");

@@ -44,13 +44,13 @@ namespace Gadgets.CommonFolder
             {
                 g_iLCID = GetSystemDefaultLCID();
                 // The LCID is keyed as hex text padded to four digits, e.g. 0x0409 gives "409",
-                // then "0409", and the substring below gives "09".
+                // then "0409", and the substring below gives its last two digits, "09".
                 g_szLCID = Convert.ToString(g_iLCID, 16);
                 if (g_szLCID.Length < 4)
                 {
                     g_szLCID = "0" + g_szLCID;
                 }
-                string _SubString = g_szLCID.Substring(2, 2);
+                string _SubString = g_szLCID.Substring(g_szLCID.Length - 2, 2);
                 StringBuilder _Builder = new StringBuilder(255);
                 // The full LCID key is tried first, then its last two hex digits as a
                 // language-only key.
@@ -83,6 +83,10 @@ namespace Gadgets.CommonFolder
             }
             catch (System.Exception)
             {
+                // A failed lookup also falls back to English, rather than keeping the previous
+                // gadget's file.
+                m_LanguageFile = m_DefaultlanguageFile;
+                g_szCountryName = _DefaultLanguage_;
             }
 
         }

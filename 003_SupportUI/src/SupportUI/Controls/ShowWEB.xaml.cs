@@ -13,7 +13,8 @@ namespace SupportUI.Controls
     public partial class ShowWEB : Window
     {
         /// <summary>
-        /// Only GetDeviceCaps and GetDC are used below; this import is not called in this class.
+        /// Only GetDeviceCaps, GetDC and ReleaseDC are used below; this import is not called in this
+        /// class.
         /// </summary>
         [DllImport("kernel32.dll")]
         public static extern int GetSystemDefaultLCID();
@@ -23,6 +24,9 @@ namespace SupportUI.Controls
 
         [DllImport("user32.dll")]
         static extern IntPtr GetDC(IntPtr Hwnd); 
+
+        [DllImport("user32.dll")]
+        static extern int ReleaseDC(IntPtr Hwnd, IntPtr hdc);
         /// <summary>
         /// GetDeviceCaps indexes for horizontal and vertical pixels per logical inch.
         /// </summary>
@@ -50,8 +54,12 @@ namespace SupportUI.Controls
                 RegistryKey sitekey = CurrentUser.OpenSubKey(keyName);
                 if (sitekey != null)
                 {
-                    // Missing key leaves open at 0, which selects the DT page.
-                    open = (int)sitekey.GetValue("Model Type WMI");
+                    // A missing key, or a value that is missing or not a DWORD, leaves open at 0,
+                    // which selects the DT page.
+                    object modelType = sitekey.GetValue("Model Type WMI");
+                    if (modelType is int)
+                        open = (int)modelType;
+                    sitekey.Close();
                 }
                 // Model types 1, 2 and 3 get the MB contact page; every other value gets the DT
                 // page.
@@ -73,6 +81,7 @@ namespace SupportUI.Controls
             IntPtr hdc = GetDC(IntPtr.Zero);
             double srdpi = GetDeviceCaps(hdc, LOGPIXELSX);
             double srdpiY = GetDeviceCaps(hdc, LOGPIXELSY);
+            ReleaseDC(IntPtr.Zero, hdc);
             // The window shrinks as DPI rises. At 96 dpi deltaH is 600-625 = -25, so the width
             // stays 625. At 120 dpi deltaH is 750-625 = 125, so the width becomes 500.
             double deltaH = 625 * srdpi / 100 - 625;

@@ -116,9 +116,9 @@ namespace BRIVERIA.DT.CommonFolder
                 g_szLCID = Convert.ToString(g_iLCID, 16);
                 if (g_szLCID.Length < 4)
                     g_szLCID = "0" + g_szLCID;
-                // Last two hex digits, for example "09" from "0409". They are the fallback key
-                // when the full four-digit code has no entry.
-                String szA = g_szLCID.Substring(2, 2);
+                // Last two hex digits, for example "09" from "0409" or "07" from "10407". They are
+                // the fallback key when the full code has no entry.
+                String szA = g_szLCID.Substring(g_szLCID.Length - 2, 2);
                 StringBuilder sb = new StringBuilder(255);
                 // Lookup order is the exact LCID, then the two-digit code, then English. The value
                 // found names both the subfolder and the file, as in Lang\Lang.ini.
@@ -145,8 +145,12 @@ namespace BRIVERIA.DT.CommonFolder
                     g_szCountryName = _DefaultLanguage_;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
+                // A failed lookup also falls back to English, rather than keeping the previous
+                // gadget's file.
+                m_LanguageFile = m_DefaultlanguageFile;
+                g_szCountryName = _DefaultLanguage_;
             }
         }
         /// <summary>
