@@ -5,7 +5,7 @@ using System.Windows.Controls;
 namespace Lighting
 {
     /// <summary>
-    /// UserControl1.xaml 的互動邏輯
+    /// GadgetUserControl.xaml 的互動邏輯
     /// </summary>
     public partial class GadgetUserControl : UserControl
     {
