@@ -63,7 +63,7 @@ namespace TalleMex.Controls
                     // Codes are passed as uint and the plugin's reply is cast to bool; a plugin
                     // whose Command takes another type or returns a non-bool fails through the
                     // catch below.
-                    object[] args = { 0x10005u, par };
+                    object[] args = { Constants.CMD_TELL_GADGET, par };
                     bReturn = (bool)PfnCommand.Invoke(GadgetObject, args);
                 }
                 else
@@ -116,7 +116,7 @@ namespace TalleMex.Controls
                 }
                 else if (null != PfnCommand)
                 {
-                    object[] args = { 0x10001u, null };
+                    object[] args = { Constants.CMD_START_GADGET, null };
                     bReturn = (bool)PfnCommand.Invoke(GadgetObject, args);
                 }
                 else
@@ -162,7 +162,7 @@ namespace TalleMex.Controls
                 }
                 else if (null != PfnCommand)
                 {
-                    object[] args = { 0x10004u, null };
+                    object[] args = { Constants.CMD_EXIT_GADGET, null };
                     bReturn = (bool)PfnCommand.Invoke(GadgetObject, args);
                 }
                 else
@@ -204,7 +204,7 @@ namespace TalleMex.Controls
                 }
                 else if (null != PfnCommand)
                 {
-                    object[] args = { 0x10002u, null };
+                    object[] args = { Constants.CMD_SHOW_GADGET, null };
                     bReturn = (bool)PfnCommand.Invoke(GadgetObject, args);
                 }
                 else
@@ -240,7 +240,7 @@ namespace TalleMex.Controls
                 }
                 else if (null != PfnCommand)
                 {
-                    object[] args = { 0x10003u, null };
+                    object[] args = { Constants.CMD_HIDE_GADGET, null };
                     bReturn = (bool)PfnCommand.Invoke(GadgetObject, args);
                 }
                 else
