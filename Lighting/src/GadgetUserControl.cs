@@ -36,8 +36,8 @@ namespace Lighting
         #endregion
 
         #region ColorfulLighting definition
-        public uint[] ColorfulLightingRGBBIOS_ID = { Convert.ToUInt32(0xC00D0000), Convert.ToUInt32(0xC00E0000), Convert.ToUInt32(0xC00C0000) };
-        public uint[] ColorfulLightingOnOffBIOS_ID = { Convert.ToUInt32(0xC0700000), Convert.ToUInt32(0xC0600000), Convert.ToUInt32(0xC0500000) };
+        public uint[] ColorfulLightingRGBBIOS_ID = { 0xC00D0000, 0xC00E0000, 0xC00C0000 };
+        public uint[] ColorfulLightingOnOffBIOS_ID = { 0xC0700000, 0xC0600000, 0xC0500000 };
         
         List<ColorfulLightingData> ColorfulLightingDataList = new List<ColorfulLightingData>();
         List<RadioButton> TabList = new List<RadioButton>();
@@ -405,8 +405,7 @@ namespace Lighting
                     // indexes all three.
                     ColorfulLightingData CD = new ColorfulLightingData();
                     ColorfulLightingDataList.Add(CD);
-                    RadioButton RD = new RadioButton();
-                    RD = ColorLightingMainGrid.FindName("Tab" + i.ToString()) as RadioButton;
+                    RadioButton RD = ColorLightingMainGrid.FindName("Tab" + i.ToString()) as RadioButton;
                     TabList.Add(RD);
                 }
                 // Zone 0 previews on the right strip, zone 1 on the left strip and zone 2 on the
@@ -870,8 +869,7 @@ namespace Lighting
         {
             try
             {
-                System.Drawing.Color tempcolor = new System.Drawing.Color();
-                tempcolor = System.Drawing.Color.FromArgb(Convert.ToInt32(ColorArray[0]), Convert.ToInt32(ColorArray[1]), Convert.ToInt32(ColorArray[2]));
+                System.Drawing.Color tempcolor = System.Drawing.Color.FromArgb(ColorArray[0], ColorArray[1], ColorArray[2]);
                 double h, s, v;
                 int max = Math.Max(tempcolor.R, Math.Max(tempcolor.G, tempcolor.B));
                 int min = Math.Min(tempcolor.R, Math.Min(tempcolor.G, tempcolor.B));
@@ -926,8 +924,7 @@ namespace Lighting
         {
             try
             {
-                System.Drawing.Color tempcolor = new System.Drawing.Color();
-                tempcolor = System.Drawing.Color.FromArgb(Convert.ToInt32(ColorfulLightingDataList[i].ColorRGB[0]), Convert.ToInt32(ColorfulLightingDataList[i].ColorRGB[1]), Convert.ToInt32(ColorfulLightingDataList[i].ColorRGB[2]));
+                System.Drawing.Color tempcolor = System.Drawing.Color.FromArgb(ColorfulLightingDataList[i].ColorRGB[0], ColorfulLightingDataList[i].ColorRGB[1], ColorfulLightingDataList[i].ColorRGB[2]);
                 double h, s, v;
                 int max = Math.Max(tempcolor.R, Math.Max(tempcolor.G, tempcolor.B));
                 int min = Math.Min(tempcolor.R, Math.Min(tempcolor.G, tempcolor.B));

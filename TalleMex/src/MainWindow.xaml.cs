@@ -174,8 +174,7 @@ namespace TalleMex
             this.Main_Menu = null;
             this.MainFormContainerGrid.Children.Add(m);
 
-            System.Windows.Controls.TextBlock tb = null;
-            tb = m.MainListView.ListViewTitleNameTbk;
+            System.Windows.Controls.TextBlock tb = m.MainListView.ListViewTitleNameTbk;
             tb.Text = Gadgets.CommonFolder.MultiLanguage.Translate(tb.Text);
             tb = m.MainListView.ListViewTitleVersionTbk;
             tb.Text = Gadgets.CommonFolder.MultiLanguage.Translate(tb.Text);
@@ -322,8 +321,7 @@ namespace TalleMex
                     string para = wParam.ToString();
                     bool enable = (para.CompareTo("1") == 0);
                     int type = lParam.ToInt32();
-                    bool rVal = this.SetLoading(enable, type);
-                    if (false == rVal)
+                    if (false == this.SetLoading(enable, type))
                     {
                         Logger.log_error("-loading " + para + " failed...", -1, this.Name, "WndProc");
                     }
@@ -567,7 +565,7 @@ namespace TalleMex
             MainControl mainCtrl = MainControl.Instance();
             mainCtrl.groupIndex = groupIndex;
             // groupIndex must be a valid index into GroupControls, or the indexer throws.
-            String groupName = mainCtrl.GroupControls[groupIndex].Caption; ;
+            String groupName = mainCtrl.GroupControls[groupIndex].Caption;
             this.NowGroupName.Text = Gadgets.CommonFolder.MultiLanguage.Translate(groupName);
 
             this.GadgetMenu.ShowGadgetGroup(groupIndex);

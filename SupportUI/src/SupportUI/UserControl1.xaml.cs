@@ -93,13 +93,10 @@ namespace SupportUI
 
         void ReadFileVersion()
         {
-            string szFilePath = "";
-            string szIniFilePath = "";
             // Resolved from the process working directory, unlike the language files, which come
             // from the entry assembly's folder. If the file or key is missing, the version text is
             // empty.
-            szFilePath = Directory.GetCurrentDirectory();
-            szIniFilePath = szFilePath + "\\Support\\AppSetup.ini";
+            string szIniFilePath = Directory.GetCurrentDirectory() + "\\Support\\AppSetup.ini";
             System.Text.StringBuilder sb = new System.Text.StringBuilder(255);
             GetPrivateProfileString("Setup", "Version", "", sb, 255, szIniFilePath);
             VersionTEXT.Text = sb.ToString();

@@ -50,8 +50,7 @@ namespace SupportUI.Controls
 
                 int open = 0;
                 string keyName = @"SOFTWARE\Wow6432Node\BRIVERIA\BRIVERIA Manager";
-                RegistryKey CurrentUser = Registry.LocalMachine;
-                RegistryKey sitekey = CurrentUser.OpenSubKey(keyName);
+                RegistryKey sitekey = Registry.LocalMachine.OpenSubKey(keyName);
                 if (sitekey != null)
                 {
                     // A missing key, or a value that is missing or not a DWORD, leaves open at 0,

@@ -193,7 +193,7 @@ namespace BRIVERIA.DT.CommonFolder
                 IniInitial(szGadgetFolder);
                 ret = Translate(szString);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 ret = szString;
             }
