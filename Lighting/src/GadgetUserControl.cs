@@ -48,7 +48,7 @@ namespace Lighting
         /// <summary>
         /// True while a press that started on the wheel or marker is being dragged.
         /// </summary>
-        bool MouseDown = false;
+        bool IsMouseDown = false;
         /// <summary>
         /// Holds one 32-bit pixel read from the colour wheel.
         /// </summary>
@@ -297,12 +297,12 @@ namespace Lighting
         {
             try
             {
-                uint m_devStatus = 0;
+                uint devStatus = 0;
                 AsWMI_DeviceControl(BIOS_ID, Convert.ToUInt32(mode));
-                AsWMI_GetDeviceStatus(BIOS_ID, ref m_devStatus);
+                AsWMI_GetDeviceStatus(BIOS_ID, ref devStatus);
                 // Success means the firmware reports back the value just written. The caller
                 // changes the picture, the INI file and the companion window only on success.
-                if (mode == m_devStatus)
+                if (mode == devStatus)
                 {
                     return true;
                 }
@@ -329,10 +329,10 @@ namespace Lighting
                         LightingPIC.Source = new BitmapImage(new Uri(LightingPICmode + "PIC_OFF.png", UriKind.Absolute));
                         WritePrivateProfileString("LightingMode", "Mode", "0", LightingINI);
                         // close
-                        UIntPtr ZeroID = new System.UIntPtr(0x0401);
+                        UIntPtr CommandID = new System.UIntPtr(0x0401);
                         // 0x0111 is WM_COMMAND. Each mode sends its own command id in wParam with
                         // a zero lParam, and the window is looked up again on every Apply.
-                        SendMessage(hWnd, 0x0111, ZeroID, tempZerohWnd);
+                        SendMessage(hWnd, 0x0111, CommandID, tempZerohWnd);
                         LightingMode = "R_OffBtn";
                     }
                 }
@@ -342,8 +342,8 @@ namespace Lighting
                     {
                         LightingPIC.Source = new BitmapImage(new Uri(LightingPICmode + "PIC_Dim.png", UriKind.Absolute));
                         WritePrivateProfileString("LightingMode", "Mode", "1", LightingINI);
-                        UIntPtr ZeroID = new System.UIntPtr(0x0402);
-                        SendMessage(hWnd, 0x0111, ZeroID, tempZerohWnd);
+                        UIntPtr CommandID = new System.UIntPtr(0x0402);
+                        SendMessage(hWnd, 0x0111, CommandID, tempZerohWnd);
                         LightingMode = "R_DimBtn";
                     }
                 }
@@ -353,8 +353,8 @@ namespace Lighting
                     {
                         LightingPIC.Source = new BitmapImage(new Uri(LightingPICmode + "PIC_ON_Default_Neutral.png", UriKind.Absolute));
                         WritePrivateProfileString("LightingMode", "Mode", "2", LightingINI);
-                        UIntPtr ZeroID = new System.UIntPtr(0x0403);
-                        SendMessage(hWnd, 0x0111, ZeroID, tempZerohWnd);
+                        UIntPtr CommandID = new System.UIntPtr(0x0403);
+                        SendMessage(hWnd, 0x0111, CommandID, tempZerohWnd);
                         LightingMode = "R_NeutralBtn";
                     }
                 }
@@ -364,8 +364,8 @@ namespace Lighting
                     {
                         LightingPIC.Source = new BitmapImage(new Uri(LightingPICmode + "PIC_Bright.png", UriKind.Absolute));
                         WritePrivateProfileString("LightingMode", "Mode", "3", LightingINI);
-                        UIntPtr ZeroID = new System.UIntPtr(0x0411);
-                        SendMessage(hWnd, 0x0111, ZeroID, tempZerohWnd);
+                        UIntPtr CommandID = new System.UIntPtr(0x0411);
+                        SendMessage(hWnd, 0x0111, CommandID, tempZerohWnd);
                         LightingMode = "R_BrightBtn";
                     }
                 }
@@ -378,8 +378,8 @@ namespace Lighting
                     {
                         LightingPIC.Source = new BitmapImage(new Uri(LightingPICmode + "PIC_ON_Default_Neutral.png", UriKind.Absolute));
                         WritePrivateProfileString("LightingMode", "Mode", "4", LightingINI);
-                        UIntPtr ZeroID = new System.UIntPtr(0x0405);
-                        SendMessage(hWnd, 0x0111, ZeroID, tempZerohWnd);
+                        UIntPtr CommandID = new System.UIntPtr(0x0405);
+                        SendMessage(hWnd, 0x0111, CommandID, tempZerohWnd);
                         LightingMode = "R_DefaultBtn";
                     }
                 }
@@ -473,7 +473,7 @@ namespace Lighting
         {
             try
             {
-                MouseDown = true;
+                IsMouseDown = true;
                 BitmapSource bit = (Img_Color_Wheel.Source) as BitmapSource;
                 Point p = e.GetPosition(Img_Color_Wheel);
                 ColorfulLightingDataList[SelectedColorSetBtn].PointAtColorWheel = p;
@@ -526,7 +526,7 @@ namespace Lighting
         {
             try
             {
-                if (MouseDown)
+                if (IsMouseDown)
                 {
                     BitmapSource bit = (Img_Color_Wheel.Source) as BitmapSource;
 
@@ -576,7 +576,7 @@ namespace Lighting
             try
             {
 
-                MouseDown = false;
+                IsMouseDown = false;
             }
             catch (Exception)
             {
@@ -594,7 +594,7 @@ namespace Lighting
                 // is outside the same ring that MouseMove accepts.
                 if (((p.X - 105) * (p.X - 105) + (p.Y - 105) * (p.Y - 105) > 10816) || ((p.X - 105) * (p.X - 105) + (p.Y - 105) * (p.Y - 105) < 2916))
                 {
-                    MouseDown = false;
+                    IsMouseDown = false;
                 }
             }
             catch (Exception)
@@ -764,7 +764,7 @@ namespace Lighting
             }
 
         }
-        private void GetIniDataAndSet(string s)
+        private void GetIniDataAndSet(string prefix)
         {
             try
             {
@@ -772,19 +772,19 @@ namespace Lighting
                 {
                     // Sections are named prefix + "ColorfulLighting_0..2". Missing keys read as
                     // "0", giving black, lightness 0 and point (0,0).
-                    GetPrivateProfileString(s + "ColorfulLighting_" + i.ToString(), "R_Value", "0", temp, 255, LightingINI);
+                    GetPrivateProfileString(prefix + "ColorfulLighting_" + i.ToString(), "R_Value", "0", temp, 255, LightingINI);
                     // byte.Parse throws on text outside 0..255 or on non-numbers. The catch then
                     // stops the loop, leaving earlier zones already updated.
                     ColorfulLightingDataList[i].ColorRGB[0] = byte.Parse(temp.ToString());
-                    GetPrivateProfileString(s + "ColorfulLighting_" + i.ToString(), "G_Value", "0", temp, 255, LightingINI);
+                    GetPrivateProfileString(prefix + "ColorfulLighting_" + i.ToString(), "G_Value", "0", temp, 255, LightingINI);
                     ColorfulLightingDataList[i].ColorRGB[1] = byte.Parse(temp.ToString());
-                    GetPrivateProfileString(s + "ColorfulLighting_" + i.ToString(), "B_Value", "0", temp, 255, LightingINI);
+                    GetPrivateProfileString(prefix + "ColorfulLighting_" + i.ToString(), "B_Value", "0", temp, 255, LightingINI);
                     ColorfulLightingDataList[i].ColorRGB[2] = byte.Parse(temp.ToString());
-                    GetPrivateProfileString(s + "ColorfulLighting_" + i.ToString(), "lightness", "0", temp, 255, LightingINI);
+                    GetPrivateProfileString(prefix + "ColorfulLighting_" + i.ToString(), "lightness", "0", temp, 255, LightingINI);
                     ColorfulLightingDataList[i].Lightness = int.Parse(temp.ToString());
-                    GetPrivateProfileString(s + "ColorfulLighting_" + i.ToString(), "ColorWheel_X", "0", temp, 255, LightingINI);
+                    GetPrivateProfileString(prefix + "ColorfulLighting_" + i.ToString(), "ColorWheel_X", "0", temp, 255, LightingINI);
                     ColorfulLightingDataList[i].PointAtColorWheel.X = double.Parse(temp.ToString());
-                    GetPrivateProfileString(s + "ColorfulLighting_" + i.ToString(), "ColorWheel_Y", "0", temp, 255, LightingINI);
+                    GetPrivateProfileString(prefix + "ColorfulLighting_" + i.ToString(), "ColorWheel_Y", "0", temp, 255, LightingINI);
                     ColorfulLightingDataList[i].PointAtColorWheel.Y = double.Parse(temp.ToString());
                     if (i != 2)
                     {
@@ -795,7 +795,7 @@ namespace Lighting
                         ColorfulLightingDataList[i].LightingAreaColor.Color = ColorToHSV_ForLightnessChange(ColorfulLightingDataList[i].ColorRGB, ColorfulLightingDataList[i].Lightness, 80);
                     }
                 }
-                GetPrivateProfileString(s + "ColorfulLightingSetting", "Breathe", "0", temp, 255, LightingINI);
+                GetPrivateProfileString(prefix + "ColorfulLightingSetting", "Breathe", "0", temp, 255, LightingINI);
                 // Only the exact text "1" turns breathing on. Anything else, including a missing
                 // key, turns it off.
                 if (temp.ToString().Equals("1"))
@@ -808,7 +808,7 @@ namespace Lighting
                 }
                 // The selected zone is taken from the file unchecked. A value outside 0..2 makes
                 // the next SetSelectedColorLightingUI throw and log.
-                GetPrivateProfileString(s + "ColorfulLightingSetting", "SelectedColorSetBtn", "0", temp, 255, LightingINI);
+                GetPrivateProfileString(prefix + "ColorfulLightingSetting", "SelectedColorSetBtn", "0", temp, 255, LightingINI);
                 SelectedColorSetBtn = int.Parse(temp.ToString());
             }
             catch (Exception)
@@ -990,7 +990,7 @@ namespace Lighting
         private void Color_Wheel_Null_MouseEnter_1(object sender, MouseEventArgs e)
         {
             // Entering this area ends any drag, so the next move does not pick a colour.
-            MouseDown = false;
+            IsMouseDown = false;
         }
         #endregion
         #endregion

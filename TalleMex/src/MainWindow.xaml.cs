@@ -421,17 +421,17 @@ namespace TalleMex
                     }
                     // The window is first looked up by caption. If that fails, the main window of
                     // the first process with the loading name is used.
-                    IntPtr m_loadingHandle = FindWindow(null, Constants.LOADING_CAPTION_NAME);
+                    IntPtr loadingHandle = FindWindow(null, Constants.LOADING_CAPTION_NAME);
                     Process[] p = Process.GetProcessesByName(Constants.LOADING_PROCESS_NAME);
-                    if (IntPtr.Zero == m_loadingHandle)
+                    if (IntPtr.Zero == loadingHandle)
                     {
-						m_loadingHandle = (p.Length > 0) ? p[0].MainWindowHandle : IntPtr.Zero;
+						loadingHandle = (p.Length > 0) ? p[0].MainWindowHandle : IntPtr.Zero;
                     }
-					if (IntPtr.Zero != m_loadingHandle)
+					if (IntPtr.Zero != loadingHandle)
                     {
                         // SendMessage is synchronous and waits until the loading window has
                         // handled WM_CLOSE.
-                        SendMessage(m_loadingHandle, Constants.WM_CLOSE, UIntPtr.Zero, IntPtr.Zero);
+                        SendMessage(loadingHandle, Constants.WM_CLOSE, UIntPtr.Zero, IntPtr.Zero);
                     }
                 }
                 regBaseKey.Close();

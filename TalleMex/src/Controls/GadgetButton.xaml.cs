@@ -40,19 +40,19 @@ namespace TalleMex.Controls
             // separator for the icon folder to resolve; the trailing backslash lets file names be
             // appended below.
             string iconFilePath = m_gadgetControl.FolderPath + m_gadgetControl.BarIcon + @"\";
-            string iconFolder;
+            string gadgetFolder;
             // A shortcut plugin translates its name against "." instead of its own folder name, so
             // the translation lookup key depends on IsShortcut.
             if (true == m_gadgetControl.IsShortcut)
             {
-                iconFolder = @".";
+                gadgetFolder = @".";
             }
             else
             {
                 DirectoryInfo dirInfo = new DirectoryInfo(m_gadgetControl.FolderPath);
-                iconFolder = dirInfo.Name;
+                gadgetFolder = dirInfo.Name;
             }
-            GadgetName.Text = Gadgets.CommonFolder.MultiLanguage.Translate(m_gadgetControl.Name, iconFolder);
+            GadgetName.Text = Gadgets.CommonFolder.MultiLanguage.Translate(m_gadgetControl.Name, gadgetFolder);
 
             if (isChosen)
             {

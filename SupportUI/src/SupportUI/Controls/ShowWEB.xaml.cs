@@ -81,16 +81,16 @@ namespace SupportUI.Controls
             double srdpi = GetDeviceCaps(hdc, LOGPIXELSX);
             double srdpiY = GetDeviceCaps(hdc, LOGPIXELSY);
             ReleaseDC(IntPtr.Zero, hdc);
-            // The window shrinks as DPI rises. At 96 dpi deltaH is 600-625 = -25, so the width
-            // stays 625. At 120 dpi deltaH is 750-625 = 125, so the width becomes 500.
-            double deltaH = 625 * srdpi / 100 - 625;
-            if (deltaH > 0)
-                this.Width = 625 - deltaH;
+            // The window shrinks as DPI rises. At 96 dpi deltaWidth is 600-625 = -25, so the width
+            // stays 625. At 120 dpi deltaWidth is 750-625 = 125, so the width becomes 500.
+            double deltaWidth = 625 * srdpi / 100 - 625;
+            if (deltaWidth > 0)
+                this.Width = 625 - deltaWidth;
             else
                 this.Width = 625;
-            double deltaW = 413 * srdpiY / 100 - 413;
-            if (deltaW > 0)
-                this.Height = 413 - deltaW;
+            double deltaHeight = 413 * srdpiY / 100 - 413;
+            if (deltaHeight > 0)
+                this.Height = 413 - deltaHeight;
             else
                 this.Height = 413;
             // The browser is kept 20 wider and 40 taller than the window.

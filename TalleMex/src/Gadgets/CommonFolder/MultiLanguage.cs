@@ -106,21 +106,21 @@ namespace Gadgets.CommonFolder
         /// </summary>
         public static string Translate(string szString, string szGadgetFolder)
         {
-            string szTwo;
+            string szTranslated;
             try
             {
                 IniInitial(szGadgetFolder);
-                szTwo = Translate(szString);
+                szTranslated = Translate(szString);
             }
             catch (System.Exception)
             {
-                szTwo = szString;
+                szTranslated = szString;
             }
             finally
             {
                 IniInitial(m_InitialFolder);
             }
-            return szTwo;
+            return szTranslated;
         }
         public static string GetCountryName()
         {

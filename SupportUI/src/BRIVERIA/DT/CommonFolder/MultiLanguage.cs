@@ -118,7 +118,7 @@ namespace BRIVERIA.DT.CommonFolder
                     g_szLCID = "0" + g_szLCID;
                 // Last two hex digits, for example "09" from "0409" or "07" from "10407". They are
                 // the fallback key when the full code has no entry.
-                String szA = g_szLCID.Substring(g_szLCID.Length - 2, 2);
+                String szLanguageKey = g_szLCID.Substring(g_szLCID.Length - 2, 2);
                 StringBuilder sb = new StringBuilder(255);
                 // Lookup order is the exact LCID, then the two-digit code, then English. The value
                 // found names both the subfolder and the file, as in Lang\Lang.ini.
@@ -127,7 +127,7 @@ namespace BRIVERIA.DT.CommonFolder
                     m_LanguageFile = szFilePath + "\\" + sb + "\\" + sb + ".ini";
                     g_szCountryName = sb.ToString();
                 }
-                else if (GetPrivateProfileString(_MainSection_, szA, "", sb, 255, szIniFile) != 0)
+                else if (GetPrivateProfileString(_MainSection_, szLanguageKey, "", sb, 255, szIniFile) != 0)
                 {
                     m_LanguageFile = szFilePath + "\\" + sb + "\\" + sb + ".ini";
                     g_szCountryName = sb.ToString();
